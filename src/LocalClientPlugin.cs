@@ -43,10 +43,18 @@ public class LocalClientPlugin : MonoBehaviour {
         s_instance = this;
         DontDestroyOnLoad(gameObject);
         EventManager.Game.LoadingControlStarted += HandleInitialize;
+        EventManager.Save.SaveRequest += HandleSaveRequest;
+        EventManager.Save.CurrenciesSaveRequest += HandleCurrenciesSaveRequest;
+        EventManager.Cloud.PurchaseItem += HandlePurchaseItem;
+        EventManager.InAppPurchase.PurchaseSuccessful += HandleInAppPurchaseSuccessful;
     }
 
     void OnDestroy() {
         EventManager.Game.LoadingControlStarted -= HandleInitialize;
+        EventManager.Save.SaveRequest -= HandleSaveRequest;
+        EventManager.Save.CurrenciesSaveRequest -= HandleCurrenciesSaveRequest;
+        EventManager.Cloud.PurchaseItem -= HandlePurchaseItem;
+        EventManager.InAppPurchase.PurchaseSuccessful -= HandleInAppPurchaseSuccessful;
         s_instance = null;
     }
 
@@ -160,6 +168,7 @@ public class LocalClientPlugin : MonoBehaviour {
         if(File.Exists(path))
             File.Delete(path);
 
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
         File.WriteAllText(path, json, System.Text.Encoding.UTF8);
 
         progressTracker.FinishQuery(1);
@@ -195,10 +204,60 @@ public class LocalClientPlugin : MonoBehaviour {
         if(File.Exists(path))
             File.Delete(path);
 
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
         File.WriteAllText(path, json, System.Text.Encoding.UTF8);
 
         progressTracker.FinishQuery(1);
         EventManager.Save.OnCurrenciesSaved();
 
+    }
+
+    /// <summary>
+    /// An in-game-currency purchase: paid from the balance when it is enough, then granted.
+    /// </summary>
+    private void HandlePurchaseItem(StoreItemDefinition item) {
+        Dictionary<string, int> currencies = GetCurrenciesFromLocal();
+        int balance;
+        currencies.TryGetValue(item.currency, out balance);
+        if(balance < item.cost) {
+            DebugTool.LogWarning("Not enough " + item.currency + " to buy " + item.id);
+            return;
+        }
+
+        currencies[item.currency] = balance - item.cost;
+        GrantItem(item, currencies);
+    }
+
+    private void HandleInAppPurchaseSuccessful(string id, string data, string signature) {
+        StoreItemDefinition item = DataStorage.GetStoreItem(id);
+        if(item != null)
+            GrantItem(item, GetCurrenciesFromLocal());
+    }
+
+    /// <summary>
+    /// Grants the item, its item rewards and its currency rewards, writes the balances and reports both.
+    /// </summary>
+    private void GrantItem(StoreItemDefinition item, Dictionary<string, int> currencies) {
+        var items = new List<ServerInventoryItem> { new ServerInventoryItem { ItemId = item.id } };
+        for(int i = 0; i < item.itemRewards.Count; i++) {
+            items.Add(new ServerInventoryItem { ItemId = item.itemRewards[i] });
+        }
+
+        if(item.rewards != null) {
+            foreach(KeyValuePair<string, int> reward in item.rewards) {
+                int balance;
+                currencies.TryGetValue(reward.Key, out balance);
+                currencies[reward.Key] = balance + reward.Value;
+            }
+        }
+
+        var values = new Dictionary<string, CurrencyValue>();
+        foreach(KeyValuePair<string, int> pair in currencies) {
+            values.Add(pair.Key, new CurrencyValue(pair.Value, false));
+        }
+
+        HandleCurrenciesSaveRequest(values);
+        EventManager.Cloud.OnCurrenciesResponse(currencies);
+        EventManager.Cloud.OnItemsPurchased(items);
     }
 }

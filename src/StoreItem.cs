@@ -453,15 +453,12 @@ public class StoreItem : MonoBehaviour
 		else
 		{
 			var coins = GameSave.GetCurrency(m_definition.currency);
-			// Affordability is checked against the button's cost. Only LS shortfalls show an
-			// alert, so for other currencies the blocker opened above stays visible.
+			// Affordability is checked against the button's cost. A shortfall in any currency shows
+			// the failed alert, which replaces the blocker opened above.
 			if (coins < premiumSpendButton.Cost)
 			{
 				DebugTool.Log("Can't afford purchase " + m_definition.currency + " " + m_definition.cost + " " + coins);
-				if (m_definition.currency == "LS")
-				{
-					HandleFailedPurchase();
-				}
+				HandleFailedPurchase();
 			}
 			else
 			{
@@ -503,6 +500,7 @@ public class StoreItem : MonoBehaviour
 		// the IAP events are cleared by their own handlers.
 		EventManager.Cloud.ItemsPurchased -= HandleItemPurchased;
 		AlertPop.Hide("iapBuy");
+		HandleValidPurchase();
 	}
 	
 	/// <summary>

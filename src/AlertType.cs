@@ -1,0 +1,8 @@
+namespace Perception
+{
+    public enum AlertType
+    {
+        Default,
+        NoScroll
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class DebugTool
+{
+    public static void Log(string message) { Debug.Log(message); }
+    public static void LogWarning(string message) { Debug.LogWarning(message); }
+    public static void LogError(string message) { Debug.LogError(message); }
+}

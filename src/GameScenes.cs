@@ -1,0 +1,5 @@
+public enum GameScenes
+{
+    LOADING,
+    GAME
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class PuzzleStepLogic
+{
+    public string completionEvent;
+    public string completionAchievement;
+}

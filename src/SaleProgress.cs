@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class SaleProgress
+{
+    public DateTime startTime;
+    public bool completed;
+}

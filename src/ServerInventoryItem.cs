@@ -1,0 +1,5 @@
+[System.Serializable]
+public class ServerInventoryItem
+{
+    public string ItemId;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The game's listener for Swrve's push notifications.
+/// </summary>
+public class SwrvePush : SwrveUnity.ISwrvePushNotificationListener
+{
+}
