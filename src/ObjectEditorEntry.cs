@@ -22,7 +22,7 @@ public class ObjectEditorEntry : MonoBehaviour
     {
         m_save = save;
         m_editor = editor;
-        Updated = !GameSave.InteractiveObjects.GetObjects().Contains(save);
+        Updated = !GameSave.InteractiveObjects.GetObjectKeys().Contains(save.ID);
         label.text = save.ID + " (" + save.objectType + ")";
     }
 

@@ -128,6 +128,7 @@ public class ObjectEditorTests : GameTest
         Row("garden").Select();
         Get<InputField>(Field("id"), "input").text = "garden2";
         Get<Toggle>(Field("cleaned"), "toggle").isOn = true;
+        Search("hut");
         Row("firepit").Delete();
         CheatsMain.HandleButton(0);
 
