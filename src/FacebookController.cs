@@ -126,7 +126,7 @@ public class FacebookController : MonoBehaviour
         {
             GameController.LockRestart();
 
-            FB.LogInWithPublishPermissions(new List<string>{"publish_actions"});
+            FB.LogInWithPublishPermissions(new List<string>{"publish_actions"}, result => GameController.UnlockRestart());
         }
     }
 
@@ -135,6 +135,7 @@ public class FacebookController : MonoBehaviour
         if(FB.IsInitialized && FB.IsLoggedIn)
         {
             FB.LogOut();
+            m_nameGot = false;
             EventManager.Facebook.OnFacebookAuthenticationResult(false, true);
         }
     }

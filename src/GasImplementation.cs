@@ -113,10 +113,12 @@ public class GasImplementation : MonoBehaviour {
         if (string.IsNullOrEmpty(stream.error) == false) {
             if (getText != null)
                 getText(id, string.Empty, stream.error);
+            stream.Dispose();
             yield break;
         }
 
         if (getText != null)
             getText(id, stream.text, null);
+        stream.Dispose();
     }
 }

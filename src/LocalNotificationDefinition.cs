@@ -32,7 +32,7 @@ public class LocalNotificationDefinition {
     /// Item custom data overrides the catalog's ID, name and description only when non-empty.
     /// </summary>
     public LocalNotificationDefinition(CatalogItem item) {
-        LocalNotificationDefinition data = JsonConvert.DeserializeObject<LocalNotificationDefinition>(item.CustomData);
+        LocalNotificationDefinition data = JsonConvert.DeserializeObject<LocalNotificationDefinition>(item.CustomData ?? string.Empty) ?? new LocalNotificationDefinition();
 
         if(string.IsNullOrEmpty(data.id))
             id = item.ItemId;

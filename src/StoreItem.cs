@@ -396,11 +396,11 @@ public class StoreItem : MonoBehaviour
 				}
 				else if (item.id.Contains("vvo2.lemur"))
 				{
-					descLabel.text = Utils.TryLocalize("Lemur_desc", item.name);
+					descLabel.text = Utils.TryLocalize("Lemur_desc", item.description);
 				}
 				else if (item.id.Contains("vvo2.heron"))
 				{
-					descLabel.text = Utils.TryLocalize("Heron_desc", item.name);
+					descLabel.text = Utils.TryLocalize("Heron_desc", item.description);
 				}
 				else
 				{
@@ -520,6 +520,7 @@ public class StoreItem : MonoBehaviour
 		EventManager.InAppPurchase.PurchaseFailed -= InAppPurchase_PurchaseFailed;
 		EventManager.InAppPurchase.PurchaseSuccessful -= HandlePurchaseSuccessful;
 		EventManager.InAppPurchase.PurchaseCancelled -= InAppPurchase_PurchaseCancelled;
+		EventManager.Cloud.ItemsPurchased -= HandleItemPurchased;
 		HandleFailedPurchase();
 		AlertPop.Hide("iapBuy");
 	}
@@ -529,6 +530,7 @@ public class StoreItem : MonoBehaviour
 		EventManager.InAppPurchase.PurchaseFailed -= InAppPurchase_PurchaseFailed;
 		EventManager.InAppPurchase.PurchaseSuccessful -= HandlePurchaseSuccessful;
 		EventManager.InAppPurchase.PurchaseCancelled -= InAppPurchase_PurchaseCancelled;
+		EventManager.Cloud.ItemsPurchased -= HandleItemPurchased;
 		AlertPop.Hide("iapBuy");
 	}
 	

@@ -86,9 +86,9 @@ namespace Facebook.Unity
             Login("LogInWithReadPermissions", permissions, callback);
         }
 
-        public static void LogInWithPublishPermissions(IEnumerable<string> permissions)
+        public static void LogInWithPublishPermissions(IEnumerable<string> permissions, FacebookDelegate<IResult> callback = null)
         {
-            Login("LogInWithPublishPermissions", permissions, null);
+            Login("LogInWithPublishPermissions", permissions, callback);
         }
 
         public static void LogOut()

@@ -40,7 +40,7 @@ public class FacebookTests : GameTest
     }
 
     [Fact]
-    public void LoginAsksPermissionsFetchesTheNameAndRatesOnce()
+    public void LoginAsksPermissionsFetchesTheNameAndRatesOncePerLogin()
     {
         StartGame();
         Listen();
@@ -60,8 +60,9 @@ public class FacebookTests : GameTest
         Assert.Equal("auth False True", m_results.Last());
         QueueSuccessfulLogin("Bob");
         FacebookController.Login();
-        Assert.Equal(2, FB.Requests.Count(r => r.StartsWith("API")));
-        Assert.Equal("Ada", FacebookController.UserName);
+        Assert.Equal(4, FB.Requests.Count(r => r.StartsWith("API")));
+        Assert.Equal("Bob", FacebookController.UserName);
+        Assert.Equal("auth True True", m_results.Last());
     }
 
     [Fact]
@@ -102,6 +103,7 @@ public class FacebookTests : GameTest
         FB.QueueReply("ShareLink", Result.Failure("(#200) permissions error"));
         FacebookController.Post("Village", "caption", " again", "https://example.invalid/hut.png", "hut");
         Assert.Equal(publishRequests + 1, FB.Requests.Count(r => r.StartsWith("LogInWithPublishPermissions")));
+        Assert.False(GameController.RestartLocked);
     }
 
     [Fact]

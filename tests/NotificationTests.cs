@@ -21,6 +21,10 @@ public class NotificationTests
         Assert.Equal("ic_gift", definition.icon);
         Assert.Equal(60, definition.inSeconds);
         Assert.True(definition.autoTrigger);
+
+        definition = FromCatalog(null);
+        Assert.Equal("daily", definition.id);
+        Assert.Equal("Come back for your gift", definition.message);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Billing;
 using Facebook.Unity;
 using Newtonsoft.Json;
@@ -110,7 +111,7 @@ public class StoreTests : GameTest
         StoreItem heron = Open("Pets", "com.alterel.vvo2.heron");
 
         Assert.Equal("Heron", Text(heron, "nameLabel"));
-        Assert.Equal("Heron", Text(heron, "descLabel"));
+        Assert.Equal("A heron that fishes for the village.", Text(heron, "descLabel"));
         Assert.Equal("Catches fish", Text(heron, "extraDesc"));
     }
 
@@ -196,12 +197,16 @@ public class StoreTests : GameTest
         StartWithStore();
         StoreItem item = Open("LavaStone", "com.alterel.vvo2.lavastones1");
 
+        Func<bool> subscribed = () => ((Delegate)typeof(EventManager.Cloud).GetField("ItemsPurchased", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).GetInvocationList().Any(d => d.Target == item);
+
         item.HandlePurchaseButtonClicked();
         Assert.Equal("Purchase failed", AlertPop.Title);
+        Assert.False(subscribed());
 
         BillingClient.SetAnswer(BillingAnswer.Cancelled);
         item.HandlePurchaseButtonClicked();
         Assert.Null(AlertPop.CurrentId);
+        Assert.False(subscribed());
 
         BillingClient.SetAnswer(BillingAnswer.Paid);
         item.HandlePurchaseButtonClicked();
