@@ -147,7 +147,7 @@ public class FacebookController : MonoBehaviour
     {
         GameController.UnlockRestart();
 
-        if (!(result != null))
+        if (result == null)
             return;
 
         if (!string.IsNullOrEmpty(result.Error))
@@ -218,7 +218,7 @@ public class FacebookController : MonoBehaviour
 
     private void HandleCurrencyResponse(IResult result) {
         // On failure the previous or default rates stay in place.
-        if (!String.IsNullOrEmpty(result.Error) == true) {
+        if (!String.IsNullOrEmpty(result.Error)) {
             DebugTool.Log("Couldn't get currency information! " + result.Error);
         } else {
             RawCurrencyResponse response = JsonWrapper.DeserializeObject<RawCurrencyResponse>(result.RawResult);
