@@ -232,13 +232,13 @@ public class AnalyticSystem : MonoBehaviour
 
 		GameSave.USDSpent += storeItem.usdAmount;
 
-		Dictionary<string, string> facebookEvents = new Dictionary<string, string>();
-		facebookEvents.Add("af_currency", storeItem.realCurrency);
-		facebookEvents.Add("af_revenue", storeItem.realAmount.ToString());
-		facebookEvents.Add("af_quantity", "1");
-		facebookEvents.Add("af_content_id", id);
+		Dictionary<string, string> appsFlyerEvents = new Dictionary<string, string>();
+		appsFlyerEvents.Add("af_currency", storeItem.realCurrency);
+		appsFlyerEvents.Add("af_revenue", storeItem.realAmount.ToString());
+		appsFlyerEvents.Add("af_quantity", "1");
+		appsFlyerEvents.Add("af_content_id", id);
 		// AppsFlyer receives the revenue as the string of realAmount in the store's real currency.
-		AppsFlyer.trackRichEvent("af_purchase", facebookEvents);
+		AppsFlyer.trackRichEvent("af_purchase", appsFlyerEvents);
 
 
 		// Swrve is given the Google Play receipt data and signature with the purchase.
@@ -572,7 +572,7 @@ public class AnalyticSystem : MonoBehaviour
 		// The value handed to FB.LogAppEvent: the first float parameter in key order, else the
 		// first int, else null. A float? or int? added to the dictionary is stored as a plain
 		// float or int, so these "as" casts find it.
-		float? val1 = null;
+		float? facebookValue = null;
 
 		var analyticParams = new Dictionary<string, string>();
 
@@ -580,9 +580,9 @@ public class AnalyticSystem : MonoBehaviour
 
 		for(int i = 0; i < Keys.Count; i++)
 		{
-			val1 = param[Keys[i]] as float?;
+			facebookValue = param[Keys[i]] as float?;
 
-			if (val1.HasValue)
+			if (facebookValue.HasValue)
 				break;
 		}
 
@@ -594,15 +594,15 @@ public class AnalyticSystem : MonoBehaviour
 				analyticParams.Add(Keys[i], (param[Keys[i]] is string) ? param[Keys[i]] as string : param[Keys[i]].ToString());
 		}
 
-		if (!val1.HasValue)
+		if (!facebookValue.HasValue)
 		{
 			for(int i = 0; i < Keys.Count; i++)
 			{
-				var val2 = param[Keys[i]] as int?;
+				var intValue = param[Keys[i]] as int?;
 
-				val1 = (val2.HasValue) ? (float?)val2.Value : null;
+				facebookValue = (intValue.HasValue) ? (float?)intValue.Value : null;
 
-				if (val1.HasValue)
+				if (facebookValue.HasValue)
 					break;
 			}
 		}
@@ -657,7 +657,7 @@ public class AnalyticSystem : MonoBehaviour
 
 			string id = splits[splits.Length - 1];
 
-			FB.LogAppEvent(id, val1, param);
+			FB.LogAppEvent(id, facebookValue, param);
 			AppsFlyer.trackRichEvent(event_name, analyticParams);
 		}
 
@@ -678,16 +678,14 @@ public class AnalyticSystem : MonoBehaviour
 
 		// The int is stored as a boxed int, so ReportEvent can pick it as the Facebook value if no
 		// float is present.
-		int? temp = value;
-		p_data.Add(param_name, temp);
+		p_data.Add(param_name, value);
 		ReportEvent(event_name, p_data);
 	}
 
 	public static void ReportEvent(string event_name, string param_name, float value)
 	{
 		Dictionary<string, object> p_data = new Dictionary<string, object>();
-		float? temp = value;
-		p_data.Add(param_name, temp);
+		p_data.Add(param_name, value);
 		ReportEvent(event_name, p_data);
 	}
 	#endregion
@@ -818,7 +816,7 @@ public class AnalyticSystem : MonoBehaviour
 
 		// Progress is a truncated percentage over all puzzles: 37 of 120 steps gives 30.83, sent
 		// as "30".
-		ReportUserData("puzzlesProgress", ((int)(((float) cur_steps / (float) total_steps) * 100)).ToString());
+		ReportUserData("puzzlesProgress", ((int)(((float) cur_steps / total_steps) * 100)).ToString());
 	}
 
     private void Handle_PuzzleCompleted(string id)
@@ -902,7 +900,7 @@ public class AnalyticSystem : MonoBehaviour
 
 		UpdateUserProperties(new Dictionary<string,string>()
 			{
-				{ "puzzlesProgress", ((int)(((float) cur_steps / (float) total_steps) * 100)).ToString() },
+				{ "puzzlesProgress", ((int)(((float) cur_steps / total_steps) * 100)).ToString() },
 				{ "puzzlesCompleted", completed_puzzles.ToString() },
 			}
 		);
