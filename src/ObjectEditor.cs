@@ -1368,7 +1368,7 @@ public class ObjectEditor : FloatingWindow
                 break;
             case "RepairableHut":
             case "BreedingHut":
-                var rhSave = currentEntry. BaseSave as BreedingHutSave;
+                var rhSave = currentEntry.BaseSave as BreedingHutSave;
                 CreateVariable("progress", "Progress", VariableType.Integer, rhSave.progress.ToString());
                 CreateVariable("onfire", "On Fire", VariableType.Boolean, rhSave.onFire.ToString());
                 CreateVariable("chapter2fire", "Chapter 2 Fire", VariableType.Boolean, rhSave.chapter2Fire.ToString());

@@ -515,7 +515,7 @@ public class StoreItem : MonoBehaviour
 		EventManager.InAppPurchase.PurchaseCancelled -= InAppPurchase_PurchaseCancelled;
 	}
 	
-	private void InAppPurchase_PurchaseFailed(string value1, string value2) 
+	private void InAppPurchase_PurchaseFailed(string productId, string error) 
 	{
 		EventManager.InAppPurchase.PurchaseFailed -= InAppPurchase_PurchaseFailed;
 		EventManager.InAppPurchase.PurchaseSuccessful -= HandlePurchaseSuccessful;
@@ -525,7 +525,7 @@ public class StoreItem : MonoBehaviour
 		AlertPop.Hide("iapBuy");
 	}
 
-	private void InAppPurchase_PurchaseCancelled(string value1)
+	private void InAppPurchase_PurchaseCancelled(string productId)
 	{
 		EventManager.InAppPurchase.PurchaseFailed -= InAppPurchase_PurchaseFailed;
 		EventManager.InAppPurchase.PurchaseSuccessful -= HandlePurchaseSuccessful;
